@@ -128,7 +128,7 @@ public class HumanController : Bot, IHitable {
 	}
 
 	void DeathHappened (Vector3 pos) {
-		NewDestination (true);
+		nav.SetDestination (NewDestination (true));
 		fearTimer = 20f;
 		Managers.AudioManager.PlaySound ("ScreamMale" + Random.Range(1, 4), gameObject, 0f, 1f, 5, 50);
 	}
@@ -171,6 +171,10 @@ public class HumanController : Bot, IHitable {
 					Managers.GameManager.Instance.OnHumanKill();
 					Managers.GameManager.Instance.AddMoney(reward);
 				}
+			}
+			foreach (HumanController human in FindObjectsOfType<HumanController> ()) {
+				if (human != this && !human.IsDead)
+					human.DeathHappened (transform.position);
 			}
 			StartCoroutine (DeathCoroutine ());
 		}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public interface IHitable {
+	void Hit (int damage, Vector3 velocity, bool isPlayerDamager);
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public interface ITargetable {
+	Vector3 GetCenter ();
+}

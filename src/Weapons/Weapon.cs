@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace Weapons {
+	public class Weapon : MonoBehaviour {
+	}
+}
