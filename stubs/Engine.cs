@@ -42,7 +42,7 @@ namespace UnityEngine
             return (T)map[original];
         }
 
-        static GameObject Root(Object obj) => obj as GameObject ?? ((Component)obj).gameObject;
+        internal static GameObject Root(Object obj) => obj as GameObject ?? ((Component)obj).gameObject;
 
         internal Object Copy() => (Object)MemberwiseClone();
 
@@ -284,7 +284,7 @@ namespace UnityEngine
         static void Kill(Object obj)
         {
             if (obj is null || obj.destroyed) return;
-            GameObject g = obj as GameObject ?? ((Component)obj).gameObject;
+            GameObject g = Object.Root(obj);
             bool live = g.live;
             if (obj is Component c)
             {
