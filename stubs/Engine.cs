@@ -68,6 +68,7 @@ namespace UnityEngine
                 foreach (object item in list) copy.Add(Map(item, map));
                 return copy;
             }
+            if (value is IDictionary) return Activator.CreateInstance(value.GetType(), value);
             return value;
         }
     }

@@ -141,10 +141,10 @@ namespace UnityEngine
 
     public class Animator : Component
     {
-        public Dictionary<string, object> values;
+        public readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        public void SetFloat(string name, float value) => (values ??= new Dictionary<string, object>())[name] = value;
-        public void SetTrigger(string name) => (values ??= new Dictionary<string, object>())[name] = true;
+        public void SetFloat(string name, float value) => values[name] = value;
+        public void SetTrigger(string name) => values[name] = true;
     }
 
     public class Sprite : Object { }
