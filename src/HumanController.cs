@@ -122,6 +122,7 @@ public class HumanController : Bot, IHitable {
 		if (wayPointTransform == null) {
 			Debug.Log ("Null wp", gameObject);
 			Debug.Break ();
+			return transform.position;
 		}
 
 		return wayPointTransform.position;
@@ -147,16 +148,18 @@ public class HumanController : Bot, IHitable {
 		Managers.AudioManager.PlaySound ("ScreamMale" + Random.Range(1, 4), gameObject, 0f, 1f, 5, 50);
 
 		//hit physics
-		if (velocity.magnitude > 2f) {
-			transform.rotation = Quaternion.LookRotation (-velocity, Vector3.up);
-			animator.SetTrigger ("DeathBackwardHard");
-		} else if (Vector3.Dot (velocity, transform.forward) > 0f) {
-			animator.SetTrigger ("DeathForward");
-		} else {
-			animator.SetTrigger ("DeathBackward");
+		if (damage >= health) {
+			if (velocity.magnitude > 2f) {
+				transform.rotation = Quaternion.LookRotation (-velocity, Vector3.up);
+				animator.SetTrigger ("DeathBackwardHard");
+			} else if (Vector3.Dot (velocity, transform.forward) > 0f) {
+				animator.SetTrigger ("DeathForward");
+			} else {
+				animator.SetTrigger ("DeathBackward");
+			}
+			rigid.isKinematic = false;
+			rigid.velocity = velocity;
 		}
-		rigid.isKinematic = false;
-		rigid.velocity = velocity;
 		
 		health -= damage;
 

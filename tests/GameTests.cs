@@ -198,6 +198,10 @@ public class GameTests
         string unknown = Output(() => AudioManager.PlaySound("Nothing"));
         Assert.Contains("[error]", unknown);
         Assert.DoesNotContain("[sound]", unknown);
+        Object.Destroy(Object.FindObjectOfType<AudioManager>().gameObject);
+        Wait(Frame);
+        new GameObject("Placed").AddComponent<AudioManager>();
+        Assert.Contains("Coin on Placed", Output(() => AudioManager.PlaySound("Coin")));
     }
 
     [Fact]

@@ -23,17 +23,17 @@ namespace Managers
             {
                 if (instance == null)
                 {
-                    // An AudioManager already placed in a scene is reused as found, and Init is
-                    // not called for it here.
+                    // An AudioManager already placed in a scene is reused as found.
                     instance = FindObjectOfType<AudioManager>();
 
                     if (instance == null)
                     {
                         instance = new GameObject("AudioManager").AddComponent<AudioManager>();
-                        // Init runs only for an instance created here, so the sources and clip
-                        // table exist before the first play call returns.
-                        instance.Init();
                     }
+
+                    // Init runs for a found or created instance, so the sources and clip table
+                    // exist before the first play call returns.
+                    instance.Init();
                 }
 
                 return instance;
