@@ -28,7 +28,7 @@ namespace Managers
         {
             // The load starts before the panel shows; both happen in the same frame, so the panel
             // is visible until the scene switches.
-            UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(name);
+            SceneManager.LoadSceneAsync(name);
             if (loadingPanel != null) loadingPanel.SetActive(true);
         }
 
