@@ -92,10 +92,10 @@ namespace Managers
         {
             loadingPanel.SetActive(false);
             string spreadsheetId = "YOUR_SPREADSHEET_ID";
-            this.weapons = LANRIDORCloud.ReadSheet<Weapon>(spreadsheetId, "weapons");
-            this.cars = LANRIDORCloud.ReadSheet<Car>(spreadsheetId, "cars");
-            this.playerChar = LANRIDORCloud.ReadSheet<PlayerChar>(spreadsheetId, "player");
-            this.enemies = LANRIDORCloud.ReadSheet<Enemies>(spreadsheetId, "enemies");
+            weapons = LANRIDORCloud.ReadSheet<Weapon>(spreadsheetId, "weapons");
+            cars = LANRIDORCloud.ReadSheet<Car>(spreadsheetId, "cars");
+            playerChar = LANRIDORCloud.ReadSheet<PlayerChar>(spreadsheetId, "player");
+            enemies = LANRIDORCloud.ReadSheet<Enemies>(spreadsheetId, "enemies");
             PushAll();
 
         }
